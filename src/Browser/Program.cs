@@ -82,6 +82,7 @@ namespace Gallefen.Apps.Browser
             {
                 // Hiding moves the window off-screen to the left. For example, Width 800 gives
                 // Left -810.
+                frmBrowser1.StartPosition = FormStartPosition.Manual;
                 frmBrowser1.Left = -(frmBrowser1.Width + 10);
                 frmBrowser1.ShowInTaskbar = false;
             }

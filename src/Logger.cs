@@ -50,9 +50,12 @@ namespace Gallefen.Apps
         {
             get
             {
-                if (_instance == null)
+                lock (typeof(Logger))
                 {
-                    _instance = new Logger(AppDomain.CurrentDomain.BaseDirectory + "\\data\\log");
+                    if (_instance == null)
+                    {
+                        _instance = new Logger(AppDomain.CurrentDomain.BaseDirectory + "\\data\\log");
+                    }
                 }
 
                 return _instance;

@@ -51,11 +51,13 @@ namespace Gallefen.Apps
                 {
                     subKey = key.CreateSubKey(paths[i]);
                 }
+                if (key != rootKey) key.Close();
                 key = subKey;
             }
 
             key.SetValue(name, data);
 
+            if (key != rootKey) key.Close();
             rootKey.Close();
         }
 
@@ -95,13 +97,13 @@ namespace Gallefen.Apps
             {
                 for (int i = 1; i < paths.Length; i++)
                 {
-                    // Keys are opened writable here too, so a read needs write access to every key
-                    // on the path.
-                    RegistryKey subKey = key.OpenSubKey(paths[i], true);
+                    // Keys are opened read-only, so a read needs only read access.
+                    RegistryKey subKey = key.OpenSubKey(paths[i], false);
                     if (subKey == null)
                     {
                         return null;
                     }
+                    if (key != rootKey) key.Close();
                     key = subKey;
                 }
 
@@ -110,6 +112,7 @@ namespace Gallefen.Apps
             finally
             {
                 // Runs on the early null return as well.
+                if (key != rootKey) key.Close();
                 rootKey.Close();
             }
         }

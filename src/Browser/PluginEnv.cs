@@ -12,27 +12,27 @@ namespace Gallefen.Apps.Browser
         PluginWindowInterface window;
         object instance;
 
-        public PluginWindow(PluginWindowInterface window, Assembly aey, string typeName, Dictionary<string, string> parameters)
+        public PluginWindow(PluginWindowInterface window, Assembly assembly, string typeName, Dictionary<string, string> parameters)
         {
             this.window = window;
             // The type is looked up by name in the loaded assembly. It must have public settable
             // Browser and Parameters properties and a public parameterless Init.
-            this.instance = aey.CreateInstance(typeName);
+            this.instance = assembly.CreateInstance(typeName);
             Type type = this.instance.GetType();
 
-            PropertyInfo pi = type.GetProperty("Browser");
+            PropertyInfo browserProperty = type.GetProperty("Browser");
             // Browser and Parameters are both set before Init is invoked.
-            pi.SetValue(instance, window.Browser, null);
+            browserProperty.SetValue(instance, window.Browser, null);
 
-            PropertyInfo pi1 = type.GetProperty("Parameters");
-            pi1.SetValue(instance, parameters, null);
+            PropertyInfo parametersProperty = type.GetProperty("Parameters");
+            parametersProperty.SetValue(instance, parameters, null);
         }
 
         public void Init()
         {
             Type type = this.instance.GetType();
-            MethodInfo mi = type.GetMethod("Init");
-            mi.Invoke(instance, null);
+            MethodInfo initMethod = type.GetMethod("Init");
+            initMethod.Invoke(instance, null);
         }
     }
 

@@ -145,7 +145,7 @@ namespace Gallefen.Apps
         }
 #pragma warning restore 618
 
-        public static IEKernel? GetWebBroswerKernel(string programName)
+        public static IEKernel? GetWebBrowserKernel(string programName)
         {
             // The value name is the executable file name and the data is the emulation number.
             string path = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
@@ -166,7 +166,7 @@ namespace Gallefen.Apps
             return null;
         }
 
-        public static void SetWebBroswerKernel(string programName, IEKernel kernel)
+        public static void SetWebBrowserKernel(string programName, IEKernel kernel)
         {
             string path = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
             // Stored as an int, so the registry receives a DWORD.

@@ -45,12 +45,12 @@ namespace Gallefen.Apps.Browser
                 // not a named kernel.
                 BrowserHelper.IEKernel kernel = (BrowserHelper.IEKernel)int.Parse(Parameters["kernel"]);
                 string programName = Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName);
-                BrowserHelper.IEKernel? currentKernel = BrowserHelper.GetWebBroswerKernel(programName);
+                BrowserHelper.IEKernel? currentKernel = BrowserHelper.GetWebBrowserKernel(programName);
                 // Writes only when the stored value differs or is absent, and always before the
                 // browser control is created.
                 if (currentKernel != kernel || !currentKernel.HasValue)
                 {
-                    BrowserHelper.SetWebBroswerKernel(programName, kernel);
+                    BrowserHelper.SetWebBrowserKernel(programName, kernel);
                 }
             }
 

@@ -8,8 +8,6 @@ namespace Gallefen.Apps.Browser
 {
     internal partial class frmBrowser : Form, PluginWindowInterface
     {
-        object hdr;
-
         public frmBrowser()
         {
             InitializeComponent();
